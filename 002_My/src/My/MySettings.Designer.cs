@@ -1,18 +1,7 @@
 namespace My
 {
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "17.13.0.0")]
-    [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+    // The other part, with its members and attributes, is 004_My/src/My/MySettings.Designer.cs.
     internal sealed partial class MySettings : global::System.Configuration.ApplicationSettingsBase
     {
-        private static MySettings defaultInstance = (MySettings)global::System.Configuration.SettingsBase.Synchronized(new MySettings());
-
-        public static MySettings Default
-        {
-            get
-            {
-                return defaultInstance;
-            }
-        }
     }
 }
