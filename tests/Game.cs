@@ -68,6 +68,11 @@ namespace Tests
             return s.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(s);
         }
 
+        public Entity Entity(int number)
+        {
+            return host.Entities.Single(e => e.Number == number);
+        }
+
         public void Dispose()
         {
             host.Dispose();
