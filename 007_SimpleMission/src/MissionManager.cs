@@ -96,9 +96,9 @@ namespace Simple_Mission
                 for(int i = 0; i < unactedHunters.Length; i++)
                 {
                     unactedHunters[i].Remove();
-                    // All deaths in one tick share the same total, e.g. two kills taking it from 4
-                    // to 6 pass 6 twice and the level 5 spawn never fires.
-                    ActOnHunterDeath(killedHunters.Length);
+                    // Each death passes its own running total, so two kills taking it from 4 to 6
+                    // pass 5 and then 6.
+                    ActOnHunterDeath(killedHunters.Length - unactedHunters.Length + i + 1);
                     unactedHunters[i].ActionTakenOnDeath = true;
                 }
 
