@@ -114,7 +114,7 @@ namespace GTA
         /// <summary>
         /// Runs the game for ms of game time, no faster than real time.
         /// </summary>
-        public void Run(int ms)
+        void Run(int ms)
         {
             var clock = Stopwatch.StartNew();
             for (int frame = 1; frame <= ms / 10; frame++)
