@@ -127,6 +127,7 @@ namespace GTA
 
         internal void RaiseKeyDown(Keys key)
         {
+            if (KeyDown == null && bindings.Count == 0) return;
             Run(() =>
             {
                 if (KeyDown != null) KeyDown(this, new KeyEventArgs(key));
