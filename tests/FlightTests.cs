@@ -42,6 +42,9 @@ namespace Tests
                 Assert.Equal("engine.wav", Sound(game));
                 game.Do("button 7 off", "move 1 0.5 0 0", "wait 20");
                 Assert.Equal("engineIdle.wav", Sound(game));
+                // Boarded while moving: stopping later plays no startup.
+                game.Do("move 1 0 0 0", "wait 20");
+                Assert.Equal("engineIdle.wav", Sound(game));
             }
         }
 
@@ -52,12 +55,15 @@ namespace Tests
             {
                 game.Do("vehicle 184814686 3 0 0", "vehicle POLICE 20 0 0", "enter 1", "wait 1200");
                 Assert.Equal("engineIdle.wav", Sound(game));
-                game.Do("leave", "wait 20", "enter 1", "wait 20");
+                Assert.Contains("sound 1 stopped", game.Do("leave", "wait 20"));
+                game.Do("enter 1", "wait 20");
                 Assert.Equal("engineStartup.wav", Sound(game));
                 string other = game.Do("wait 1200", "enter 2", "wait 20");
                 Assert.Equal("engineIdle.wav", Sound(game));
-                Assert.DoesNotContain("sound", other);
-                game.Do("enter 1", "wait 20");
+                Assert.Contains("sound 1 stopped", other);
+                Assert.DoesNotContain("started", other);
+                string next = game.Do("vehicle -326285654 8 0 0", "enter 3", "wait 20");
+                Assert.Contains("sound 1 VEHICLES_HELICOPTER_COPTER_PHASE started from vehicle 3", next);
                 Assert.Equal("engineStartup.wav", Sound(game));
             }
         }

@@ -86,6 +86,7 @@ public class FlightTest : Script
 							}
 						}
 						lastVehicle = veh;
+						engineStarted = true;
 					}
 				}
 				else
@@ -146,6 +147,11 @@ public class FlightTest : Script
         {
             externalSound.Stop();
             currentSound = "";
+        }
+        if (isPlaying)
+        {
+            Function.Call("STOP_SOUND", soundID);
+            isPlaying = false;
         }
     }
 

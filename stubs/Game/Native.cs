@@ -67,6 +67,9 @@ namespace GTA.Native
                 case "PLAY_SOUND_FROM_VEHICLE":
                     host.Print("sound " + a[0] + " " + a[1] + " started from " + a[2]);
                     return null;
+                case "STOP_SOUND":
+                    host.Print("sound " + a[0] + " stopped");
+                    return null;
                 case "IS_BUTTON_PRESSED":
                     return host.Buttons.Contains(I(a[1]));
                 case "IS_FRONTEND_FADING":
