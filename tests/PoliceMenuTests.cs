@@ -39,11 +39,15 @@ namespace Tests
                 string[] parts =
                 {
                     "POLICE made", "NOOSE made", "FBI made", "NSTOCKADE made", "POLPATRIOT made", "PREDATOR made",
-                    "ped 0 model changed to M_Y_STROOPER", "ped 0 model changed to M_Y_COP", "error in PoliceMenu: NullReferenceException",
-                    "error in PoliceMenu: NullReferenceException", "\"Player Healed!\"", "\"Mod By Sample Studio\" shown for 20000 ms"
+                    "ped 0 model changed to M_Y_STROOPER", "ped 0 model changed to M_Y_COP", null, null, "\"Player Healed!\"", "\"Mod By Sample Studio\" shown for 20000 ms"
                 };
                 game.Do("key F1");
-                foreach (string part in parts) Assert.Contains(part, game.Do("key Enter", "key NumPad2"));
+                foreach (string part in parts)
+                {
+                    string done = game.Do("key Enter", "key NumPad2");
+                    // On foot, Repair and Wash do nothing.
+                    if (part == null) Assert.Equal("", done); else Assert.Contains(part, done);
+                }
                 Assert.Contains("health 1000 armour 1000", game.Do("world"));
 
                 game.Do("vehicle POLICE 3 0 0", "enter 7", "key NumPad8", "key NumPad8", "key NumPad8");

@@ -174,6 +174,7 @@ public class PoliceMenu : Script
 
     private void Repair()
     {
+        if (Player.Character.CurrentVehicle == null) return;
         Player.Character.CurrentVehicle.Repair();
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
@@ -187,6 +188,7 @@ public class PoliceMenu : Script
 
     private void Wash()
     {
+        if (Player.Character.CurrentVehicle == null) return;
         Player.Character.CurrentVehicle.Wash();
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
