@@ -25,7 +25,8 @@ namespace Tests
                 {
                     Assert.Matches("ped " + ped + @" fires Handgun_\w+ at .*\n.* effect blood_shotgun_entry at", after);
                     Assert.Contains("ped " + ped + " dies", after);
-                    Assert.Matches("ped " + ped + " M_Y_COP .* health 0 armour 0 dead ragdoll", after);
+                    // Released: no longer a mission ped.
+                    Assert.Matches("ped " + ped + @" M_Y_COP [^\n]*\) health 0 armour 0 dead ragdoll", after);
                 }
                 Assert.Contains("ped 0 player at (0, 0, 0) velocity (0, 0, 0) health 200 armour 0 holds", after);
             }

@@ -134,6 +134,7 @@ namespace MassSuicide
                                 p.ApplyForceRelative(new Vector3(forceValue, 0.0f, -0.5f), new Vector3(0.0f, 2.0f, 0.0f));
                                 this.Wait(20);
                                 Function.Call("DAMAGE_CHAR", p, 200, 2);
+                                if (p.Health <= 0) SET_CHAR_AS_MISSION_CHAR(p, false);
                                 // Removed once finished so the same ped is not shot again on later
                                 // ticks.
                                 suicideVictims.Remove(p);
