@@ -22,6 +22,17 @@ namespace Tests
             }
         }
 
+        [Fact]
+        public void AWeaponJustDroppedByThePlayerStaysDarkForTwoSeconds()
+        {
+            using (var game = new Game("PickupLogger"))
+            {
+                game.Do("weapon Rifle_M4", "object w_m4 0.5 0 0", "wait 1500");
+                Assert.DoesNotContain("light on", game.Do("weapon Unarmed", "goto 0 10 0", "wait 1500"));
+                Assert.Contains("light on at (0.5, 0, 0.5)", game.Do("wait 1500"));
+            }
+        }
+
         static void Carry(Game game, int obj, int ped)
         {
             Function.Call("ATTACH_OBJECT_TO_PED", game.Entity(obj), game.Entity(ped), 0, 0f, 0.3f, 0.9f, 0f, 0f, 0f, 0);

@@ -536,7 +536,9 @@ public class PickupLogger : Script
                     {
                         float velocityLength = obj.Velocity.Length();
                         
-                        if (alwaysGlowWeapons.Contains(modelHash))
+                        // A weapon the player held, seen within 2 s of the player's last weapon
+                        // change, goes on to the checks below, so one just dropped stays dark.
+                        if (alwaysGlowWeapons.Contains(modelHash) && (!wasHeldByPlayer || Game.GameTime - lastWeaponSwitchTime >= 2000))
                         {
                             // Records only the first game time at which the object was seen moving
                             // faster than 0.1. Later movement does not reset it.
