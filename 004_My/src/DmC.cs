@@ -30,15 +30,15 @@ public class DmC : Script
         // 10 ms tick; rainstorm() and the fire-rate check depend on this polling rate.
         base.Interval = 10;
 
-        // Read before the empty check so a missing entry yields 150; a non-numeric value makes
-        // ToInteger throw.
-        shootspeed = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(base.Settings.GetValueString("shoot speed", "shoot speed, the lower the number, the faster shoot speed (default is 150)", Microsoft.VisualBasic.CompilerServices.Conversions.ToString(150)));
         // An empty or missing value is written back as 150 so the setting shows up in the file
         // after Save.
         if (Microsoft.VisualBasic.CompilerServices.Operators.CompareString(Settings.GetValueString("shoot speed", "shoot speed, the lower the number, the faster shoot speed (default is 150)", ""), "", false) == 0)
         {
             base.Settings.SetValue("shoot speed", "shoot speed, the lower the number, the faster shoot speed (default is 150)", 150);
         }
+        // Read after the empty check, so an empty or missing entry yields the 150 written back; a
+        // non-numeric value makes ToInteger throw.
+        shootspeed = Microsoft.VisualBasic.CompilerServices.Conversions.ToInteger(base.Settings.GetValueString("shoot speed", "shoot speed, the lower the number, the faster shoot speed (default is 150)", Microsoft.VisualBasic.CompilerServices.Conversions.ToString(150)));
 
         // Falls back to MButton when the entry is missing or unparsable.
         rainstormkey = base.Settings.GetValueKey("hotkey", "rainstorm's hotkey (default is middle mouse 'MButton')", Keys.MButton);
@@ -127,6 +127,9 @@ public class DmC : Script
                 timerShootAgain = Microsoft.VisualBasic.DateAndTime.Now;
 
                 Ped[] peds = World.GetPeds(Player.Character.Position, 6f);
+                // One Random for the whole volley; new ones made in the same tick would share a
+                // time-based seed and give every ped the same offset.
+                var rand = new System.Random();
                 for (int i = 0; i < peds.Length; i++)
                 {
                     GTA.Ped ped = peds[i];
@@ -136,9 +139,6 @@ public class DmC : Script
                         // end point is 100 below that.
                         var R_handvec_a = ped.Position + GTA.Vector3.WorldDown * -2;
                         var R_handvec_b = R_handvec_a + GTA.Vector3.WorldDown * 100;
-                        // A new Random per ped inside one tick can share a time-based seed, giving
-                        // the same offset to every ped in the volley.
-                        var rand = new System.Random();
                         // Shifts the end point's height by -10 to 14 so the shots spread
                         // vertically.
                         R_handvec_b.Z = R_handvec_b.Z + rand.Next(-10, 15);
@@ -185,6 +185,12 @@ public class DmC : Script
             // move.
             if (isKeyPressed(rainstormkey))
             {
+                // A prop still attached from an earlier press is removed before the new one.
+                if (Exists(attachobject))
+                {
+                    attachobject.Detach();
+                    attachobject.Delete();
+                }
                 if (Player.Character.Weapons.Current == Weapon.Handgun_DesertEagle)
                 {
                     attachobject = World.CreateObject("w_eagle", Player.Character.Position);                    
