@@ -11,7 +11,7 @@ namespace My {
     [CompilerGenerated()]
     [EditorBrowsable(EditorBrowsableState.Advanced)]
     [GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "11.0.0.0")]
-    internal sealed partial class MySettings : System.Configuration.ApplicationSettingsBase {
+    internal sealed class MySettings : System.Configuration.ApplicationSettingsBase {
         
         private static MySettings defaultInstance = ((MySettings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new MySettings())));
         
