@@ -68,10 +68,10 @@ public class PoliceMenu : Script
         // ints. Keep the argument types and order unchanged when adding entries.
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Police Spawed"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Police Spawed"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
         }
@@ -82,10 +82,10 @@ public class PoliceMenu : Script
         World.CreateVehicle(new Model("NOOSE"), Nooses);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Noose Spawned"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Noose Spawned"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -96,10 +96,10 @@ public class PoliceMenu : Script
         World.CreateVehicle(new Model("FBI"), FBIs);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"FBI Spawned"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("FBI Spawned"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -110,10 +110,10 @@ public class PoliceMenu : Script
         World.CreateVehicle(new Model("NSTOCKADE"), NStockades);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Noose Stockade Spawned"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Noose Stockade Spawned"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -124,10 +124,10 @@ public class PoliceMenu : Script
         World.CreateVehicle(new Model("POLPATRIOT"), PColPatriots);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Police Patriot Spawned"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Police Patriot Spawned"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -138,10 +138,10 @@ public class PoliceMenu : Script
         World.CreateVehicle(new Model("PREDATOR"), PreBoats);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Predator Spawned"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Predator Spawned"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -151,10 +151,10 @@ public class PoliceMenu : Script
         Player.Model = "M_Y_STROOPER";
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {           
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Model Changed To State Trooper"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Model Changed To State Trooper"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -164,10 +164,10 @@ public class PoliceMenu : Script
         Player.Model = Model.BasicCopModel;
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Model Changed To Cop"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Model Changed To Cop"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -178,10 +178,10 @@ public class PoliceMenu : Script
         Player.Character.CurrentVehicle.Repair();
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Vehicle Repaired!"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Vehicle Repaired!"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -192,10 +192,10 @@ public class PoliceMenu : Script
         Player.Character.CurrentVehicle.Wash();
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Vehicle Washed!"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Vehicle Washed!"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -206,10 +206,10 @@ public class PoliceMenu : Script
         Player.Character.Armor = 1000;
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Player Healed!"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Player Healed!"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -220,10 +220,10 @@ public class PoliceMenu : Script
         Game.DisplayText("Mod By Sample Studio", 20000);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
-            new Parameter((string)"STRING"),
-            new Parameter((string)"Mod By Sample Studio!"),
-            new Parameter((int)3000),
-            new Parameter((int)1)
+            new Parameter("STRING"),
+            new Parameter("Mod By Sample Studio!"),
+            new Parameter(3000),
+            new Parameter(1)
         }
         );
     }
@@ -303,17 +303,17 @@ public class PoliceMenu : Script
         e.Graphics.DrawText(menuItems[0], x, y, menuSelection == 0 ? Color.Red : Color.White);
         // Row i is drawn at y + spacing * 0.1 * i and turns red when menuSelection equals i.
         // Outside 0 to 11, every row stays white.
-        e.Graphics.DrawText(menuItems[1], x, y + ((float)spacing * 0.1f), menuSelection == 1 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[2], x, y + ((float)spacing * 0.2f), menuSelection == 2 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[3], x, y + ((float)spacing * 0.3f), menuSelection == 3 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[4], x, y + ((float)spacing * 0.4f), menuSelection == 4 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[5], x, y + ((float)spacing * 0.5f), menuSelection == 5 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[6], x, y + ((float)spacing * 0.6f), menuSelection == 6 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[7], x, y + ((float)spacing * 0.7f), menuSelection == 7 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[8], x, y + ((float)spacing * 0.8f), menuSelection == 8 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[9], x, y + ((float)spacing * 0.9f), menuSelection == 9 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[10], x, y + ((float)spacing * 1.0f), menuSelection == 10 ? Color.Red : Color.White);
-        e.Graphics.DrawText(menuItems[11], x, y + ((float)spacing * 1.1f), menuSelection == 11 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[1], x, y + spacing * 0.1f, menuSelection == 1 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[2], x, y + spacing * 0.2f, menuSelection == 2 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[3], x, y + spacing * 0.3f, menuSelection == 3 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[4], x, y + spacing * 0.4f, menuSelection == 4 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[5], x, y + spacing * 0.5f, menuSelection == 5 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[6], x, y + spacing * 0.6f, menuSelection == 6 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[7], x, y + spacing * 0.7f, menuSelection == 7 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[8], x, y + spacing * 0.8f, menuSelection == 8 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[9], x, y + spacing * 0.9f, menuSelection == 9 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[10], x, y + spacing * 1.0f, menuSelection == 10 ? Color.Red : Color.White);
+        e.Graphics.DrawText(menuItems[11], x, y + spacing * 1.1f, menuSelection == 11 ? Color.Red : Color.White);
     }
 
     //function to open and close the menu
