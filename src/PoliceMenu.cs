@@ -62,8 +62,8 @@ public class PoliceMenu : Script
     {
         // Picks a point about 10 units around the player, then moves it to the nearest street
         // position so the vehicle is placed on a road.
-        Vector3 PoliceX = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
-        World.CreateVehicle(new Model("POLICE"), PoliceX);
+        Vector3 spawnPosition = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
+        World.CreateVehicle(new Model("POLICE"), spawnPosition);
         // Every action ends with this same call: the "STRING" label, the literal text, then two
         // ints. Keep the argument types and order unchanged when adding entries.
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
@@ -78,8 +78,8 @@ public class PoliceMenu : Script
 
     private void Noose()
     {
-        Vector3 Nooses = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
-        World.CreateVehicle(new Model("NOOSE"), Nooses);
+        Vector3 spawnPosition = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
+        World.CreateVehicle(new Model("NOOSE"), spawnPosition);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
             new Parameter("STRING"),
@@ -92,8 +92,8 @@ public class PoliceMenu : Script
 
     private void FBI()
     {
-        Vector3 FBIs = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
-        World.CreateVehicle(new Model("FBI"), FBIs);
+        Vector3 spawnPosition = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
+        World.CreateVehicle(new Model("FBI"), spawnPosition);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
             new Parameter("STRING"),
@@ -106,8 +106,8 @@ public class PoliceMenu : Script
 
     private void NStockade()
     {
-        Vector3 NStockades = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
-        World.CreateVehicle(new Model("NSTOCKADE"), NStockades);
+        Vector3 spawnPosition = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
+        World.CreateVehicle(new Model("NSTOCKADE"), spawnPosition);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
             new Parameter("STRING"),
@@ -120,8 +120,8 @@ public class PoliceMenu : Script
 
     private void PolPatriot()
     {
-        Vector3 PColPatriots = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
-        World.CreateVehicle(new Model("POLPATRIOT"), PColPatriots);
+        Vector3 spawnPosition = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
+        World.CreateVehicle(new Model("POLPATRIOT"), spawnPosition);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
             new Parameter("STRING"),
@@ -134,8 +134,8 @@ public class PoliceMenu : Script
 
     private void PoliceBoat()
     {
-        Vector3 PreBoats = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
-        World.CreateVehicle(new Model("PREDATOR"), PreBoats);
+        Vector3 spawnPosition = World.GetNextPositionOnStreet(Player.Character.Position.Around(10f));
+        World.CreateVehicle(new Model("PREDATOR"), spawnPosition);
         Function.Call("PRINT_STRING_WITH_LITERAL_STRING_NOW", new Parameter[4]
         {
             new Parameter("STRING"),
