@@ -39,7 +39,7 @@ public class PickupLogger : Script
     private uint pumpShotgunPickupHash = 3719476653u;
     private uint AssaultShotgun = 3371811987u;
     private uint uziPickupHash = 2949832827u;
-    private uint additionalPickupHash = 1708842493u;
+    private uint mp5PickupHash = 1708842493u;
     private uint GoldenSMG = 3803974261u;
     private uint ak47PickupHash = 467469635u;
     private uint m4PickupHash = 897930585u;
@@ -89,7 +89,7 @@ public class PickupLogger : Script
         pickupHashToWeaponMap = new Dictionary<uint, GTA.Weapon>
         {
             { glockPickupHash, GTA.Weapon.Handgun_Glock },
-            { additionalPickupHash, GTA.Weapon.SMG_MP5 },
+            { mp5PickupHash, GTA.Weapon.SMG_MP5 },
             { GoldenSMG, GTA.Weapon.Episodic_13 },
             
             { nightstickPickupHash, GTA.Weapon.Episodic_24 },
@@ -196,7 +196,7 @@ public class PickupLogger : Script
             molotovPickupHash, nightstickPickupHash, knifePickupHash, cleaverPickupHash,
             Pistol44, Poolcue, GrenadeLauncher, poolCuePickupHash, chainsawPickupHash,
             baseballBatPickupHash, glockPickupHash, desertEaglePickupHash, shotgunPickupHash,
-            pumpShotgunPickupHash, AssaultShotgun, uziPickupHash, additionalPickupHash,
+            pumpShotgunPickupHash, AssaultShotgun, uziPickupHash, mp5PickupHash,
             GoldenSMG, ak47PickupHash, m4PickupHash, psg1PickupHash, AdvancedSniper,
             m40a1PickupHash, rpgPickupHash
         };
@@ -497,10 +497,10 @@ public class PickupLogger : Script
                 if (weaponShouldAlwaysGlow)
                 {
                     // Quick at-hand check
-                    var nearbyPlayers = World.GetAllPeds().Where(ped => 
+                    var nearbyPeds = World.GetAllPeds().Where(ped => 
                         !ped.isDead && ped.Position.DistanceTo(obj.Position) < 2.0f).ToArray();
                     
-                    foreach (var ped in nearbyPlayers)
+                    foreach (var ped in nearbyPeds)
                     {
                         float distance = ped.Position.DistanceTo(obj.Position);
                         
@@ -642,7 +642,7 @@ public class PickupLogger : Script
                     selectedColor = Color.FromArgb(255, 115, 255, 0);
                 
                 // Firearms
-                else if (modelHash == uziPickupHash || modelHash == additionalPickupHash || 
+                else if (modelHash == uziPickupHash || modelHash == mp5PickupHash || 
                          modelHash == GoldenSMG)
                     selectedColor = Color.FromArgb(230, 199, 0);
                 
