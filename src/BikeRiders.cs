@@ -29,7 +29,7 @@ public class BikeRiders : Script
 		this.KeyDown += new GTA.KeyEventHandler(this.ActivateBikers);
 		this.Tick += new EventHandler(this.Rider1_Tick);
 		this.Tick += new EventHandler(this.Rider2_Tick);
-		this.bSON = false;
+		this.bikersOn = false;
 		this.p1 = null;
 		this.v1 = null;
 		this.p2 = null;
@@ -39,22 +39,20 @@ public class BikeRiders : Script
 		this.Biker2 = this.ReadIniString("Biker2 Skin", "HotKeys", "ig_Mallorie");
 		this.BikerVehicle2 = this.ReadIniString("Biker2 Vehicle", "HotKeys", "SANCHEZ");
 		base.Interval = 10;
-		bool hotKeyMissing = Settings.GetValueKey("Bikers", "HotKeys", Keys.KeyCode | Keys.Modifiers) == (Keys.KeyCode | Keys.Modifiers);
-		if (hotKeyMissing)
+		if (Settings.GetValueKey("Bikers", "HotKeys", Keys.KeyCode | Keys.Modifiers) == (Keys.KeyCode | Keys.Modifiers))
 		{
 			Settings.SetValue("Bikers", "HotKeys", Keys.I);
 		}
 		// Saving here persists any defaults written by ReadIniString and the hotkey check, so the
 		// settings file lists every option.
 		Settings.Save();
-		this.Bikers = (int)Settings.GetValueKey("Bikers", "HotKeys", Keys.I);
+		this.BikersKey = (int)Settings.GetValueKey("Bikers", "HotKeys", Keys.I);
 	}
 
 	private string ReadIniString(string opt, string cat, string def)
 	{
 		// An empty stored value counts as missing and is replaced by the default.
-		bool isEmpty = Operators.CompareString(Settings.GetValueString(opt, cat, ""), "", false) == 0;
-		if (isEmpty)
+		if (Operators.CompareString(Settings.GetValueString(opt, cat, ""), "", false) == 0)
 		{
 			Settings.SetValue(opt, cat, def);
 		}
@@ -63,14 +61,12 @@ public class BikeRiders : Script
 
 	private void ActivateBikers(object sender, GTA.KeyEventArgs e)
 	{
-		bool isHotKey = (Keys)this.Bikers == e.Key;
-		if (isHotKey)
+		if ((Keys)this.BikersKey == e.Key)
 		{
 			// The flag flips before the branch runs, so the same key alternates between spawning
 			// and removing.
-			this.bSON = !this.bSON;
-			bool spawn = this.bSON;
-			if (spawn)
+			this.bikersOn = !this.bikersOn;
+			if (this.bikersOn)
 			{
 				this.p1 = World.CreatePed(this.Biker1, Player.Character.Position.Around(50f));
 				this.v1 = World.CreateVehicle(this.BikerVehicle1, Player.Character.Position.Around(50f));
@@ -117,19 +113,16 @@ public class BikeRiders : Script
 
 	private void Rider1_Tick(object sender, EventArgs e)
 	{
-		bool active = this.bSON;
-		if (active)
+		if (this.bikersOn)
 		{
 			// The drive task is reissued only beyond 7 units, so a nearby rider is not given the
 			// same order on every tick.
-			bool tooFar = this.p1.Position.DistanceTo(Player.Character.Position) > 7f;
-			if (tooFar)
+			if (this.p1.Position.DistanceTo(Player.Character.Position) > 7f)
 			{
 				this.p1.Task.DriveTo(Player.Character.Position.Around(0f), 70f, false, true);
 			}
 			// A rider that has left its bike is warped back into the driver seat.
-			bool offVehicle = !Exists(this.p1.CurrentVehicle);
-			if (offVehicle)
+			if (!Exists(this.p1.CurrentVehicle))
 			{
 				this.p1.Task.WarpIntoVehicle(this.v1, VehicleSeat.Driver);
 			}
@@ -143,17 +136,14 @@ public class BikeRiders : Script
 
 	private void Rider2_Tick(object sender, EventArgs e)
 	{
-		bool active = this.bSON;
-		if (active)
+		if (this.bikersOn)
 		{
 			// Uses the same 7-unit threshold as the first rider.
-			bool tooFar = this.p2.Position.DistanceTo(Player.Character.Position) > 7f;
-			if (tooFar)
+			if (this.p2.Position.DistanceTo(Player.Character.Position) > 7f)
 			{
 				this.p2.Task.DriveTo(Player.Character.Position.Around(0f), 70f, false, true);
 			}
-			bool offVehicle = !Exists(this.p2.CurrentVehicle);
-			if (offVehicle)
+			if (!Exists(this.p2.CurrentVehicle))
 			{
 				this.p2.Task.WarpIntoVehicle(this.v2, VehicleSeat.Driver);
 			}
@@ -164,7 +154,7 @@ public class BikeRiders : Script
 		}
 	}
 
-    bool bSON;
+    bool bikersOn;
 
     Ped p1;
 
@@ -174,7 +164,7 @@ public class BikeRiders : Script
 
     Vehicle v2;
 
-    int Bikers;
+    int BikersKey;
 
     Model Biker1;
 
