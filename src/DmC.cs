@@ -9,7 +9,7 @@ public class DmC : Script
 {
     int shootspeed;
     Keys rainstormkey;
-    AnimationSet a;
+    AnimationSet animSet;
     DateTime timerShootAgain;
     GTA.Object attachobject;
 
@@ -19,11 +19,11 @@ public class DmC : Script
         base.KeyDown += new GTA.KeyEventHandler(keyDown);
         // Runs every tick so the rainstorm and land animations keep their sped-up rates while
         // playing.
-        base.Tick += (sender, e) => speedupainms();
+        base.Tick += (sender, e) => speedupanims();
         base.KeyUp += new GTA.KeyEventHandler(keyUp);
         base.Tick += new EventHandler(general_tick);
         base.ConsoleCommand += new ConsoleEventHandler(console_CMD);
-        a = new AnimationSet("DmC");
+        animSet = new AnimationSet("DmC");
         timerShootAgain = Microsoft.VisualBasic.DateAndTime.Now;
         attachobject = null;
 
@@ -57,7 +57,7 @@ public class DmC : Script
         rainstorm();
     }
 
-    private void speedupainms()
+    private void speedupanims()
     {
         Function.Call("SET_CHAR_ANIM_SPEED", Player.Character, "DmC", "rainstorm", 2.5);
         Function.Call("SET_CHAR_ANIM_SPEED", Player.Character, "DmC", "land", 2.0);
@@ -65,12 +65,12 @@ public class DmC : Script
 
     private void rainstorm()
     {
-        if (Player.Character.Animation.isPlaying(a, "rainstorm"))
+        if (Player.Character.Animation.isPlaying(animSet, "rainstorm"))
         {
-            double DIS = Player.Character.Position.DistanceTo(Player.Character.Position.ToGround());
-            // DIS is a double from a float distance, so it almost never equals exactly 4 and this
-            // branch runs nearly every tick.
-            if (DIS != 4)
+            double heightAboveGround = Player.Character.Position.DistanceTo(Player.Character.Position.ToGround());
+            // heightAboveGround is a double from a float distance, so it almost never equals exactly
+            // 4 and this branch runs nearly every tick.
+            if (heightAboveGround != 4)
             {
                 // The second assignment overwrites this one; since WorldUp * -1 points down, the
                 // net effect is a slow downward drift of 1 per second, not 4.
@@ -82,7 +82,7 @@ public class DmC : Script
             for (int i = 0; i < vehs.Length; i++)
             {
                 GTA.Vehicle veh = vehs[i];                
-                if (Exists(veh)) Player.Character.Animation.Play(a, "land", 8f, AnimationFlags.Unknown01);
+                if (Exists(veh)) Player.Character.Animation.Play(animSet, "land", 8f, AnimationFlags.Unknown01);
             }
 
             // Scans every object in the world each tick; any touching object ends the spin.
@@ -90,10 +90,10 @@ public class DmC : Script
             for (int i = 0; i < objs.Length; i++)
             {
                 GTA.Object obj = objs[i];                
-                if (Player.Character.isTouching(obj)) Player.Character.Animation.Play(a, "land", 8f, AnimationFlags.Unknown01);
+                if (Player.Character.isTouching(obj)) Player.Character.Animation.Play(animSet, "land", 8f, AnimationFlags.Unknown01);
             }
 
-            if (Player.Character.Animation.isPlaying(a, "land"))
+            if (Player.Character.Animation.isPlaying(animSet, "land"))
             {
                 // attachobject is only created in keyDown for the three listed weapons; until then
                 // it is null and this call throws.
@@ -107,17 +107,16 @@ public class DmC : Script
 
             // Under 1 unit above ground the land animation is replayed every tick, so the ceramic
             // effect also fires every tick once land is already playing.
-            if (DIS < 1)
+            if (heightAboveGround < 1)
             {
-                if (Player.Character.Animation.isPlaying(a, "land"))
+                if (Player.Character.Animation.isPlaying(animSet, "land"))
                 {
                     Function.Call("TRIGGER_PTFX_ON_PED_BONE", "break_ceramic", Player.Character, 0, 0, 0, 0, 0, 0, 0, 1.5);
                 }
-                Player.Character.Animation.Play(a, "land", 8f, AnimationFlags.Unknown01);
+                Player.Character.Animation.Play(animSet, "land", 8f, AnimationFlags.Unknown01);
             }
 
-            DateTime BeginDT = Microsoft.VisualBasic.DateAndTime.Now;
-            TimeSpan ts = BeginDT.Subtract(timerShootAgain);
+            TimeSpan ts = Microsoft.VisualBasic.DateAndTime.Now.Subtract(timerShootAgain);
 
             // Time-gates each volley: fires only once more than shootspeed ms have passed since
             // the last volley. With the default 150 that is at most about six volleys a second,
@@ -171,7 +170,7 @@ public class DmC : Script
             if (Player.Character.isDead)
             {
                 Player.Character.Task.ClearAll();
-                Player.Character.Animation.Play(a, "", 8f, AnimationFlags.None);
+                Player.Character.Animation.Play(animSet, "", 8f, AnimationFlags.None);
             }
         }
     }
@@ -216,7 +215,7 @@ public class DmC : Script
                 // The upward push is skipped while ragdolled or getting up, since force then would
                 // only throw the body.
                 if (!Player.Character.isRagdoll & !Player.Character.isGettingUp) Player.Character.ApplyForce(GTA.Vector3.WorldUp * 10f);
-                Player.Character.Animation.Play(a, "rainstorm", 8f, AnimationFlags.Unknown01);
+                Player.Character.Animation.Play(animSet, "rainstorm", 8f, AnimationFlags.Unknown01);
                 // Blocks this script for 1200 ms so held keys do not restart the move each repeat.
                 Wait(1200);
             }
