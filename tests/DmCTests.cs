@@ -54,8 +54,10 @@ namespace Tests
                 File.WriteAllText(Path.Combine(game.Folder, "scripts", "DmC.ini"),
                     "[shoot speed, the lower the number, the faster shoot speed (default is 150)]\nshoot speed=1000\n");
                 game.Restart("DmC");
+                var clock = System.Diagnostics.Stopwatch.StartNew();
                 string move = game.Do("weapon Handgun_Glock", "down MButton", "wait 3500");
-                Assert.InRange(Regex.Matches(move, "bullet from").Count, 1, 5);
+                // The shoot speed is timed by the clock, which a slow machine lets run ahead of game time.
+                Assert.InRange(Regex.Matches(move, "bullet from").Count, 1, (int)(clock.ElapsedMilliseconds / 1000) + 1);
             }
         }
 
